@@ -61,8 +61,8 @@ public static class DriverHolder
 					break;
 				case 1:
 					_driver = new ChromeDriver();
-					_driver.Manage().Timeouts().SetPageLoadTimeout(TimeSpan.FromMinutes(20));
-					_driver.Manage().Timeouts().SetScriptTimeout(TimeSpan.FromMinutes(20));
+					_driver.Manage().Timeouts().PageLoad = TimeSpan.FromMinutes(20);
+					_driver.Manage().Timeouts().AsynchronousJavaScript = TimeSpan.FromMinutes(20);
 					break;
 				case 0:
 				default:

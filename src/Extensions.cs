@@ -115,7 +115,7 @@ public static class Extensions
             }
             catch (ElementNotVisibleException)
             {
-                driver.Manage().Timeouts().ImplicitlyWait(new TimeSpan(0, 0, 1));
+                driver.Manage().Timeouts().ImplicitWait = new TimeSpan(0, 0, 1);
             }
         }
     }
@@ -148,7 +148,7 @@ public static class Extensions
             }
             catch (ElementNotVisibleException)
             {
-                driver.Manage().Timeouts().ImplicitlyWait(new TimeSpan(0, 0, 1));
+                driver.Manage().Timeouts().ImplicitWait = new TimeSpan(0, 0, 1);
             }
         }
     }
@@ -163,7 +163,7 @@ public static class Extensions
         DateTime started = DateTime.Now;
         while (true)
         {
-            driver.Manage().Timeouts().ImplicitlyWait(TimeSpan.FromMilliseconds(500d));
+            driver.Manage().Timeouts().ImplicitWait = TimeSpan.FromMilliseconds(500d);
             try
             {
                 if (driver.FindElement(referenceSelector).Displayed)
@@ -190,7 +190,7 @@ public static class Extensions
         DateTime started = DateTime.Now;
         while (true)
         {
-            driver.Manage().Timeouts().ImplicitlyWait(TimeSpan.FromMilliseconds(500d));
+            driver.Manage().Timeouts().ImplicitWait = TimeSpan.FromMilliseconds(500d);
             try
             {
                 if (!driver.FindElement(referenceSelector).Displayed)
@@ -209,7 +209,9 @@ public static class Extensions
 
     public static ITimeouts Wait(this IWebDriver dr, double seconds)
     {
-        return dr.Manage().Timeouts().ImplicitlyWait(TimeSpan.FromSeconds(seconds));
+        ITimeouts timeouts = dr.Manage().Timeouts();
+        timeouts.ImplicitWait = TimeSpan.FromSeconds(seconds);
+        return timeouts;
     }
 
     public static IWebDriver ContentFrame(this ITargetLocator loc)

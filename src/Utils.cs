@@ -58,6 +58,7 @@ internal class Utils
 			tmp = Rnd(min, max);
 			attempts++;
 		}
+		LastRndms.Add(tmp);
 		return tmp;
 	}
 	public bool IsElementPresent(string eltMap)
@@ -376,7 +377,7 @@ return document.readyState !== ""complete"";");
 
 		foreach (var item in wnds)
 		{
-
+			if (item != current) driver.SwitchTo().Window(item);
 		}
 	}
 

@@ -28,7 +28,7 @@ namespace CharityScraper.http
 
         public long Range { get; set; }
 
-        protected override WebResponse GetWebResponse(WebRequest request, IAsyncResult result)
+        protected override WebResponse GetWebResponse(WebRequest request)
         {
             if (Accept != null)
             {
@@ -36,7 +36,7 @@ namespace CharityScraper.http
                 if (httpRequest != null)
                     httpRequest.Accept = Accept;
             }
-            return base.GetWebResponse(request, result);
+            return base.GetWebResponse(request);
         }
 
         protected override WebRequest GetWebRequest(Uri address)
