@@ -88,9 +88,9 @@ public class BrowserTests
 	public void UtilsWaitForElementsToComeAndGo()
 	{
 		IWebDriver driver = Open("<div id='UpdateProgress'>busy</div><script>var p = document.createElement('p'); p.className = 'charity';"
-			+ "setTimeout(function () { document.body.appendChild(p); }, 500);"
-			+ "setTimeout(function () { document.getElementById('UpdateProgress').style.display = 'none'; }, 1000);"
-			+ "setTimeout(function () { document.body.removeChild(p); }, 1500);</script>");
+			+ "setTimeout(function () { document.body.appendChild(p); }, 1500);"
+			+ "setTimeout(function () { document.getElementById('UpdateProgress').style.display = 'none'; }, 2500);"
+			+ "setTimeout(function () { document.body.removeChild(p); }, 3500);</script>");
 		driver.Wait(0);
 		Utils utils = NewUtils(driver);
 		Assert.True(utils.IsElementPresent("UpdateProgress"));
