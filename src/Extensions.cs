@@ -241,7 +241,8 @@ public static class Extensions
     public static void RunClassMethod(this Form ThisForm, Type _Type, MethodInfo _MethodInfo, params object[] parameters)
     {
         object instance = Activator.CreateInstance(_Type);
-        parameters = new object[_MethodInfo.GetParameters().Count()];
+        if (parameters == null || parameters.Length == 0)
+            parameters = new object[_MethodInfo.GetParameters().Count()];
         _MethodInfo.Invoke(instance, parameters);
     }
 }

@@ -22,9 +22,7 @@ public static class Extensiont
         {
             if (elt.ParentNode == null || elt.ParentNode.NodeType == HtmlNodeType.Document)
                 return elt.ParentNode;
-            if (elt.ParentNode.NextSibling != null)
-                return NextElement(elt.ParentNode);
-            return null;
+            return NextElement(elt.ParentNode);
         }
         if (elt.NextSibling.NodeType == HtmlNodeType.Element || elt.NextSibling.NodeType == HtmlNodeType.Document)
             return elt.NextSibling;
@@ -50,9 +48,7 @@ public static class Extensiont
         {
             if (elt.ParentNode == null || elt.ParentNode.NodeType == HtmlNodeType.Document)
                 return elt.ParentNode;
-            if (elt.ParentNode.PreviousSibling != null)
-                return PreviousElement(elt.ParentNode);
-            return null;
+            return PreviousElement(elt.ParentNode);
         }
         if (elt.PreviousSibling.NodeType == HtmlNodeType.Element || elt.PreviousSibling.NodeType == HtmlNodeType.Document)
             return elt.PreviousSibling;

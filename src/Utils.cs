@@ -53,7 +53,7 @@ internal class Utils
 		if (reset) LastRndms = new List<int>();
 		int tmp = Rnd(min, max);
 		int attempts = 0;
-		while ((LastRndms.Contains(tmp)) || ((attempts & 1024) == 1024))
+		while ((LastRndms.Contains(tmp)) && ((attempts & 1024) != 1024))
 		{
 			tmp = Rnd(min, max);
 			attempts++;
@@ -144,7 +144,7 @@ internal class Utils
 		while (elementPresent)
 		{
 			if ((new TimeSpan(DateTime.Now.Ticks) - start) < new TimeSpan(0, 0, 20))
-				elementPresent = IsElementPresent(elt) ? this.driver.FindElement(elt).Displayed : true;
+				elementPresent = IsElementPresent(elt) ? this.driver.FindElement(elt).Displayed : false;
 			else
 			{
 				this.VerificationErrors.Append("Elements " + elt.ToString() + " nepazuda 20 sekundes" + Environment.NewLine);
@@ -304,7 +304,9 @@ return document.readyState !== ""complete"";");
 			WebClient webClient = new WebClient();
 
 			Stream stream = webClient.OpenRead(imageUrl);
-			Bitmap result = new Bitmap(stream);
+			MemoryStream memory = new MemoryStream();
+			stream.CopyTo(memory);
+			Bitmap result = new Bitmap(memory);
 
 			stream.Flush();
 			stream.Close();

@@ -107,7 +107,7 @@ namespace CharityScraper
 					var nsmgr = new XmlNamespaceManager(reader.NameTable);
 					nsmgr.AddNamespace(string.Empty, "http://www.testmap.example/test");
 
-					while (reader.Read())
+					while (reader.IsStartElement("map") || reader.Read())
 					{
 						if (reader.NodeType == XmlNodeType.Element)
 						{

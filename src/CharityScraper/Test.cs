@@ -86,7 +86,7 @@ namespace CharityScraper
                 _byTypes = new NameValueCollection();
                 using (XmlReader reader = XmlReader.Create(stream))
                 {
-                    while (reader.Read())
+                    while (reader.IsStartElement("map") || reader.Read())
                     {
                         if (reader.NodeType == XmlNodeType.Element && reader.Name == "map")
                         {

@@ -101,6 +101,7 @@ public class BrowserTests
 		Assert.False(driver.F("UpdateProgress").Displayed);
 		Assert.True(utils.WaitElementDisappeared("Charity"));
 		Assert.False(utils.IsElementPresent("Charity"));
+		Assert.True(utils.WaitElementHidden(SelTest.M["Charity"]));
 	}
 
 	[Fact]

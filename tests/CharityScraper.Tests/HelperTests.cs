@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using CharityScraper;
 using CharityScraper.http;
@@ -100,6 +101,9 @@ public class HelperTests
 	{
 		Utils utils = BrowserTests.NewUtils(null);
 		Assert.Equal(new[] { 0, 1, 2 }, new[] { utils.RndID(0, 3, true), utils.RndID(0, 3), utils.RndID(0, 3) }.OrderBy(i => i));
+		Task<int> afterAllHandedOut = Task.Run(() => utils.RndID(0, 3));
+		Assert.True(afterAllHandedOut.Wait(10000));
+		Assert.InRange(afterAllHandedOut.Result, 0, 2);
 	}
 
 	[Fact]
@@ -148,6 +152,8 @@ public class HelperTests
 		Assert.DoesNotContain("visit", seen[0]);
 		Assert.Contains("visit=1", seen[1]);
 		Assert.Contains("Accept: text/html", seen[0]);
+		Assert.Equal("hello", client.UploadString(address, "Oxfam"));
+		Assert.Contains("Accept: text/html", seen[2]);
 	}
 
 	[Fact]
@@ -159,8 +165,10 @@ public class HelperTests
 		Assert.Same(id("b"), id("a").NextSiblingElement());
 		Assert.Same(id("a"), id("c").PreviousSiblingElement());
 		Assert.Same(id("e"), id("d").NextElement());
+		Assert.Same(id("e"), document.DocumentNode.SelectSingleNode("//em").NextElement());
 		Assert.Same(id("b"), id("c").PreviousElement().PreviousElement());
 		Assert.Same(document.DocumentNode, id("a").PreviousElement());
+		Assert.Same(id("c").PreviousElement(), id("d").FirstChild.PreviousElement());
 
 		Assert.True(id("d").UnWrap());
 		Assert.Equal("x<em>y</em>", id("c").InnerHtml);
@@ -180,10 +188,14 @@ public class HelperTests
 	}
 
 	[Fact]
-	public void RunClassMethodRunsOnANewInstanceWithDefaultArguments()
+	public void RunClassMethodRunsOnANewInstanceWithGivenOrDefaultArguments()
 	{
 		using (Form form = new Form())
+		{
 			form.RunClassMethod(typeof(Job), typeof(Job).GetMethod("Run"));
-		Assert.Equal(new object[] { null, 0 }, Job.Arguments);
+			Assert.Equal(new object[] { null, 0 }, Job.Arguments);
+			form.RunClassMethod(typeof(Job), typeof(Job).GetMethod("Run"), "Oxfam", 3);
+		}
+		Assert.Equal(new object[] { "Oxfam", 3 }, Job.Arguments);
 	}
 }

@@ -28,17 +28,6 @@ namespace CharityScraper.http
 
         public long Range { get; set; }
 
-        protected override WebResponse GetWebResponse(WebRequest request)
-        {
-            if (Accept != null)
-            {
-                HttpWebRequest httpRequest = request as HttpWebRequest;
-                if (httpRequest != null)
-                    httpRequest.Accept = Accept;
-            }
-            return base.GetWebResponse(request);
-        }
-
         protected override WebRequest GetWebRequest(Uri address)
         {
             WebRequest request = base.GetWebRequest(address);
@@ -51,6 +40,8 @@ namespace CharityScraper.http
             {
                 httpRequest.CookieContainer = m_container;
                 httpRequest.AddRange(Range);
+                if (Accept != null)
+                    httpRequest.Accept = Accept;
             }
             return request;
         }
