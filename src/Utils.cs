@@ -306,6 +306,7 @@ return document.readyState !== ""complete"";");
 			Stream stream = webClient.OpenRead(imageUrl);
 			MemoryStream memory = new MemoryStream();
 			stream.CopyTo(memory);
+			memory.Position = 0;
 			Bitmap result = new Bitmap(memory);
 
 			stream.Flush();
