@@ -12,7 +12,7 @@ namespace CharityScraper
 {
     public class SelTest
     {
-		public sealed class ConfigurationMamager
+		public sealed class ConfigurationManager
 		{
 			public OpenQA.Selenium.By this[string key]
 			{
@@ -141,16 +141,16 @@ namespace CharityScraper
 		}
 
 
-		private static ConfigurationMamager StaticIndexer;
+		private static ConfigurationManager StaticIndexer;
 		private static string _debugHandle = null;
 		public static string FirstWindowHandle
 		{
 			get { return _debugHandle; }
 			set { _debugHandle = value; }
 		}
-		public static ConfigurationMamager M
+		public static ConfigurationManager M
 		{
-			get { return (StaticIndexer ?? (StaticIndexer = new ConfigurationMamager())); }
+			get { return (StaticIndexer ?? (StaticIndexer = new ConfigurationManager())); }
 		}
 
 	}

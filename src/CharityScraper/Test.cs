@@ -8,7 +8,7 @@ namespace CharityScraper
 {
     public class Test
     {
-        private static ConfigurationMamager StaticIndexer;
+        private static ConfigurationManager StaticIndexer;
         private static string _debugHandle = null;
 
         public static string FirstWindowHandle
@@ -17,12 +17,12 @@ namespace CharityScraper
             set { _debugHandle = value; }
         }
 
-        public static ConfigurationMamager M
+        public static ConfigurationManager M
         {
-            get { return StaticIndexer ?? (StaticIndexer = new ConfigurationMamager()); }
+            get { return StaticIndexer ?? (StaticIndexer = new ConfigurationManager()); }
         }
 
-        public sealed class ConfigurationMamager
+        public sealed class ConfigurationManager
         {
             private const string PATH_TO_CONFIG = "testMap.xml";
             private const string ATT_KEY = "alias";
