@@ -142,11 +142,11 @@ namespace CharityScraper
 
 
 		private static ConfigurationManager StaticIndexer;
-		private static string _debugHandle = null;
+		private static string _firstWindowHandle = null;
 		public static string FirstWindowHandle
 		{
-			get { return _debugHandle; }
-			set { _debugHandle = value; }
+			get { return _firstWindowHandle; }
+			set { _firstWindowHandle = value; }
 		}
 		public static ConfigurationManager M
 		{
