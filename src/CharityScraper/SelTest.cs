@@ -66,7 +66,7 @@ namespace CharityScraper
 				}
 			}
 
-			private static Stream GetEmbeddedConfigStream()
+			private static Stream GetConfigFileStream()
 			{
 				try
 				{
@@ -82,7 +82,7 @@ namespace CharityScraper
 			private static System.Collections.Specialized.NameValueCollection GetAppSettingsConfig()
 			{
 				System.Collections.Specialized.NameValueCollection result = null;
-				Stream fileStream = GetEmbeddedConfigStream();
+				Stream fileStream = GetConfigFileStream();
 
 				if (fileStream == null)
 				{

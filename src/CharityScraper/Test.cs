@@ -53,7 +53,7 @@ namespace CharityScraper
                 }
             }
 
-            private static Stream GetEmbeddedConfigStream()
+            private static Stream GetConfigFileStream()
             {
                 try
                 {
@@ -68,7 +68,7 @@ namespace CharityScraper
             private static NameValueCollection GetAppSettingsConfig()
             {
                 NameValueCollection settings;
-                Stream stream = GetEmbeddedConfigStream();
+                Stream stream = GetConfigFileStream();
                 if (stream == null)
                 {
                     settings = new NameValueCollection();
