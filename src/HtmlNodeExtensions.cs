@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using HtmlAgilityPack;
 
-public static class Extensiont
+public static class HtmlNodeExtensions
 {
     public static HtmlNode NextSiblingElement(this HtmlNode elt)
     {
