@@ -44,7 +44,7 @@ public static class Extensions
         return driver.FindElements(CharityScraper.SelTest.M[alias]);
     }
 
-    public static bool IsBd(this By b)
+    public static bool IsBody(this By b)
     {
         return b.ToString().Equals("By.CssSelector: body");
     }

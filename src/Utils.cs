@@ -64,7 +64,7 @@ internal class Utils
 	public bool IsElementPresent(string eltMap)
 	{
 
-		if (SelTest.M[eltMap].IsBd()) return false;
+		if (SelTest.M[eltMap].IsBody()) return false;
 
 		return IsElementPresent(SelTest.M[eltMap]);
 	}
@@ -88,7 +88,7 @@ internal class Utils
 	public bool WaitElementDisappeared(string eltMap)
 	{
 
-		if (SelTest.M[eltMap].IsBd()) return false;
+		if (SelTest.M[eltMap].IsBody()) return false;
 
 		return WaitElementDisappeared(SelTest.M[eltMap]);
 	}
@@ -114,7 +114,7 @@ internal class Utils
 	public bool WaitElementAppeared(string eltMap)
 	{
 
-		if (SelTest.M[eltMap].IsBd()) return false;
+		if (SelTest.M[eltMap].IsBody()) return false;
 
 		return WaitElementAppeared(SelTest.M[eltMap]);
 	}

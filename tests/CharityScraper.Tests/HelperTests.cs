@@ -74,8 +74,8 @@ public class HelperTests
 	{
 		Assert.Equal(By.CssSelector(".charity"), SelTest.M["Charity"]);
 		Assert.Equal(By.Id("UpdateProgress"), SelTest.M["UpdateProgress"]);
-		Assert.False(SelTest.M["Charity"].IsBd());
-		Assert.True(SelTest.M["NoSuchAlias"].IsBd());
+		Assert.False(SelTest.M["Charity"].IsBody());
+		Assert.True(SelTest.M["NoSuchAlias"].IsBody());
 		Assert.Equal("about:blank", CharityScraper.Test.M["StartUrl"]);
 		Assert.Equal("", CharityScraper.Test.M["NoSuchAlias"]);
 	}
