@@ -96,12 +96,12 @@ public static class Extensions
         return true;
     }
 
-    public static void ClickImplict(this IWebDriver driver, string selectorMap)
+    public static void ClickImplicit(this IWebDriver driver, string selectorMap)
     {
-        ClickImplict(driver, CharityScraper.SelTest.M[selectorMap]);
+        ClickImplicit(driver, CharityScraper.SelTest.M[selectorMap]);
     }
 
-    public static void ClickImplict(this IWebDriver driver, By selector)
+    public static void ClickImplicit(this IWebDriver driver, By selector)
     {
         for (int attempt = 0; attempt < 4; attempt++)
         {
@@ -120,12 +120,12 @@ public static class Extensions
         }
     }
 
-    public static void ClickImplict(this IWebDriver driver, string selectorMap, int index)
+    public static void ClickImplicit(this IWebDriver driver, string selectorMap, int index)
     {
-        ClickImplict(driver, CharityScraper.SelTest.M[selectorMap], index);
+        ClickImplicit(driver, CharityScraper.SelTest.M[selectorMap], index);
     }
 
-    public static void ClickImplict(this IWebDriver driver, By selector, int index)
+    public static void ClickImplicit(this IWebDriver driver, By selector, int index)
     {
         bool fromEnd = index < 0;
         for (int attempt = 0; attempt < 4; attempt++)

@@ -74,9 +74,9 @@ public class BrowserTests
 		Assert.Equal(new[] { "Unicef", "Unicef", "c" }, driver.FindElements(By.TagName("input")).Select(e => e.GetAttribute("value")));
 
 		driver.Navigate().GoToUrl(Page("<button class='charity' onclick=\"document.title='first'\">1</button><button class='charity' onclick=\"document.title='second'\">2</button><button class='charity' onclick=\"document.title='last'\">3</button>"));
-		driver.ClickImplict("Charity", 1);
+		driver.ClickImplicit("Charity", 1);
 		Assert.Equal("second", driver.Title);
-		driver.ClickImplict("Charity", -1);
+		driver.ClickImplicit("Charity", -1);
 		Assert.Equal("last", driver.Title);
 
 		driver.Navigate().GoToUrl(Page("<button class='charity' onclick=\"document.getElementById('UpdateProgress').style.display='block'\">show</button><div id='UpdateProgress' style='display:none'>busy</div>"));
