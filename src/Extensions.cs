@@ -238,11 +238,11 @@ public static class Extensions
         return loc.DefaultContent();
     }
 
-    public static void RunClassMethod(this Form ThisForm, Type _Type, MethodInfo _MethodInfo, params object[] parameters)
+    public static void RunClassMethod(this Form form, Type type, MethodInfo method, params object[] parameters)
     {
-        object instance = Activator.CreateInstance(_Type);
+        object instance = Activator.CreateInstance(type);
         if (parameters == null || parameters.Length == 0)
-            parameters = new object[_MethodInfo.GetParameters().Count()];
-        _MethodInfo.Invoke(instance, parameters);
+            parameters = new object[method.GetParameters().Count()];
+        method.Invoke(instance, parameters);
     }
 }
