@@ -122,11 +122,11 @@ internal class Utils
 	public bool WaitElementAppeared(By elt)
 	{
 		TimeSpan start = new TimeSpan(DateTime.Now.Ticks);
-		bool elementPresent = !IsElementPresent(elt);
-		while (elementPresent)
+		bool elementAbsent = !IsElementPresent(elt);
+		while (elementAbsent)
 		{
 			if ((new TimeSpan(DateTime.Now.Ticks) - start) < new TimeSpan(0, 0, 10))
-				elementPresent = !IsElementPresent(elt);
+				elementAbsent = !IsElementPresent(elt);
 			else
 			{
 				this.VerificationErrors.Append("Warning: element " + elt.ToString() + " has not been visible for more than 10 secs.." + Environment.NewLine);
@@ -140,11 +140,11 @@ internal class Utils
 	public bool WaitElementHidden(By elt)
 	{
 		TimeSpan start = new TimeSpan(DateTime.Now.Ticks);
-		bool elementPresent = true;
-		while (elementPresent)
+		bool visible = true;
+		while (visible)
 		{
 			if ((new TimeSpan(DateTime.Now.Ticks) - start) < new TimeSpan(0, 0, 20))
-				elementPresent = IsElementPresent(elt) ? this.driver.FindElement(elt).Displayed : false;
+				visible = IsElementPresent(elt) && this.driver.FindElement(elt).Displayed;
 			else
 			{
 				this.VerificationErrors.Append("Elements " + elt.ToString() + " nepazuda 20 sekundes" + Environment.NewLine);
@@ -159,12 +159,12 @@ internal class Utils
 	{
 		TimeSpan start = new TimeSpan(DateTime.Now.Ticks);
 
-		bool visible = true; int retries = 0;
+		bool hidden = true; int retries = 0;
 		while (retries < 4)
 		{
 			try
 			{
-				visible = !IsElementPresent(elt) ? true : this.driver.FindElement(elt).Displayed ? false : true;
+				hidden = !IsElementPresent(elt) || !this.driver.FindElement(elt).Displayed;
 				break;
 			}
 			catch (StaleElementReferenceException e)
@@ -174,7 +174,7 @@ internal class Utils
 			}
 		}
 
-		while (visible)
+		while (hidden)
 		{
 			try
 			{
@@ -184,7 +184,7 @@ internal class Utils
 					return false;
 				}
 
-				visible = !IsElementPresent(elt) ? true : this.driver.FindElement(elt).Displayed ? false : true;
+				hidden = !IsElementPresent(elt) || !this.driver.FindElement(elt).Displayed;
 
 			}
 			catch { }
