@@ -282,7 +282,6 @@ return document.readyState !== ""complete"";");
 	{
 		try
 		{
-			IWebElement image = driver.FindElement(by);
 			var src = driver.FindElement(by).GetAttribute("src");
 			if (string.IsNullOrEmpty(src)) return null;
 			return DownloadImage(src);
@@ -312,7 +311,7 @@ return document.readyState !== ""complete"";");
 			stream.Flush();
 			stream.Close();
 
-			return result ?? null;
+			return result;
 		}
 		catch (Exception exp)
 		{
