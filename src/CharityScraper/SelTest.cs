@@ -104,9 +104,6 @@ namespace CharityScraper
 
 				using (XmlReader reader = XmlReader.Create(stream))
 				{
-					var nsmgr = new XmlNamespaceManager(reader.NameTable);
-					nsmgr.AddNamespace(string.Empty, "http://www.testmap.example/test");
-
 					while (reader.IsStartElement("map") || reader.Read())
 					{
 						if (reader.NodeType == XmlNodeType.Element)
